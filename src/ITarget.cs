@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class ITarget : MonoBehaviour
+{
+    void Start()
+    {
+        
+    }
+
+    void Update()
+    {
+        
+    }
+}
