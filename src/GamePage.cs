@@ -240,7 +240,7 @@ public class GamePage : MonoBehaviour
                 yield return new WaitForSeconds(0.5f);
 
                 // An extra pause only when the card plays its number animation.
-                if (card.AnimNum())
+                if (card.AnimNum(0.5f))
                 {
                     yield return new WaitForSeconds(0.5f);
                 }
