@@ -36,8 +36,6 @@ namespace UnityEngine
 
         public override int GetHashCode() => System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
 
-        public override string ToString() => name;
-
         public static void Destroy(Object obj) => Engine.Destroy(obj);
 
         public static void DontDestroyOnLoad(Object target)

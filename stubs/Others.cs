@@ -12,7 +12,6 @@ namespace Spine
     public class TrackEntry
     {
         public Animation Animation { get; internal set; }
-        public bool Loop { get; internal set; }
     }
 
     public class AnimationState
@@ -20,7 +19,7 @@ namespace Spine
         readonly System.Collections.Generic.Dictionary<int, TrackEntry> m_tracks = new System.Collections.Generic.Dictionary<int, TrackEntry>();
 
         public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop) =>
-            m_tracks[trackIndex] = new TrackEntry { Animation = new Animation { Name = animationName }, Loop = loop };
+            m_tracks[trackIndex] = new TrackEntry { Animation = new Animation { Name = animationName } };
 
         public TrackEntry GetCurrent(int trackIndex) => m_tracks.TryGetValue(trackIndex, out var entry) ? entry : null;
     }

@@ -71,7 +71,6 @@ namespace UnityEngine.UI
     public class VertexHelper
     {
         readonly List<UIVertex> m_verts = new List<UIVertex>();
-        public int currentVertCount => m_verts.Count;
         public void Clear() => m_verts.Clear();
         public void AddUIVertexQuad(UIVertex[] verts) => m_verts.AddRange(verts);
     }
@@ -115,7 +114,7 @@ namespace UnityEngine.UI
             set { m_Text = value ?? ""; m_dirty = true; }
         }
 
-        public Font font { get => m_Font; set { m_Font = value; m_dirty = true; } }
+        public Font font => m_Font;
         public int fontSize { get => m_FontSize; set { m_FontSize = value; m_dirty = true; } }
         public bool resizeTextForBestFit { get => m_BestFit; set { m_BestFit = value; m_dirty = true; } }
         public int resizeTextMinSize { get => m_MinSize; set => m_MinSize = value; }

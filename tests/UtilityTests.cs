@@ -235,7 +235,7 @@ public class UtilityTests : GameTest
         Run(0.3f);
         Assert.Equal(Vector3.one, button.transform.localScale);
         Assert.False(Application.QuitRequested);
-        Assert.True(Sources("Shot0").Concat(Sources("Shot1")).Any(s => s.clip?.name == "按钮音效"));
+        Assert.Contains(Sources("Shot0").Concat(Sources("Shot1")), s => s.clip?.name == "按钮音效");
     }
 
     [Fact]
