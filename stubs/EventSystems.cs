@@ -1,6 +1,5 @@
 // Stand-in for Unity's mouse input, EventSystem and UnityEvents. There is no mouse: the host names the object
 // under the pointer (EventSystem.Hover/Leave/Press/Release) and the pointer events go to it.
-using System.Linq;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine

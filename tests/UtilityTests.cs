@@ -272,7 +272,7 @@ public class UtilityTests : GameTest
         Engine.ResourcesFolder = folder;
         CsvReader.Clear();
         try { CsvReader.LoadGame(); }
-        finally { Engine.ResourcesFolder = old; }
+        finally { Engine.ResourcesFolder = old; Directory.Delete(folder, true); }
 
         Assert.Equal(new[] { 1 }, CsvReader.GetConfig<StageData>().Keys);
         Assert.Equal(new[] { 3, 4, 5 }, CsvReader.GetItem<StageData>(1).cardsId);
