@@ -116,7 +116,7 @@ namespace UnityEngine
         {
             if (b.m_gameObject.m_asset || !b.IsAlive) return;
             if (!b.m_awoken) { b.m_awoken = true; Send(b, "Awake"); }
-            if (!b.m_enabled && b.IsAlive && b.gameObject.activeInHierarchy) { b.m_enabled = true; Send(b, "OnEnable"); }
+            if (!b.m_enabled && b.gameObject.activeInHierarchy) { b.m_enabled = true; Send(b, "OnEnable"); }
         }
 
         static void Sleep(MonoBehaviour b)
