@@ -35,6 +35,7 @@ public class AnimatedNumber : MonoBehaviour
     private int m_to;
     private int m_step;
     private int m_n;
+    private Coroutine m_coroutine;
     void Start()
     {
         if (m_text == null)
@@ -68,7 +69,12 @@ public class AnimatedNumber : MonoBehaviour
             // A coroutine cannot start on an inactive object, so the value jumps straight to the
             // target.
             if (gameObject.activeInHierarchy)
-                StartCoroutine(StepChange());
+            {
+                // A running animation is replaced, so only one coroutine steps the value.
+                if (m_coroutine != null)
+                    StopCoroutine(m_coroutine);
+                m_coroutine = StartCoroutine(StepChange());
+            }
             else
                 Value = m_to;
         }
@@ -93,9 +99,18 @@ public class AnimatedNumber : MonoBehaviour
             Value += m_step;
             yield return new WaitForSeconds(0.05f);
         }
-        // The value always ends exactly on the target, even when the tick count ran out or the
-        // object was deactivated.
+        // The value always ends exactly on the target, even when the tick count ran out; OnDisable
+        // does the same when deactivation stops the coroutine.
         m_step = 0;
         Value = m_to;
+    }
+
+    void OnDisable()
+    {
+        if (m_step != 0)
+        {
+            m_step = 0;
+            Value = m_to;
+        }
     }
 }

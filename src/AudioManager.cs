@@ -140,7 +140,10 @@ public class AudioManager : MonoBehaviour
 
         }
 
-        // Both reused and new sources fade up from silence to the setting volume.
+        // Both reused and new sources fade up from silence to the setting volume; a paused one
+        // plays again.
+        if (!m_currentBgmSource.isPlaying)
+            m_currentBgmSource.Play();
         m_currentBgmSource.volume = 0f;
         m_currentBgmSource.DOFade(BgmVolume, 2f);
     }

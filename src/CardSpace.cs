@@ -10,6 +10,8 @@ public class CardSpace : MonoBehaviour
     [SerializeField] GameObject m_btnObj;
     [SerializeField] CardSlotItem[] m_slotItems;
 
+    private bool m_isBtnActive;
+
     public CardSlotItem[] SlotItems => m_slotItems;
 
     public void Init()
@@ -24,22 +26,25 @@ public class CardSpace : MonoBehaviour
 
     public void SetBtnActive(bool isTrue)
 	{
-		// Acts only when the requested state differs from the current one, so repeated calls don't
-		// restart the tween.
-		if (!m_btnObj.activeSelf && isTrue)
+		// Acts only when the requested state differs from the last one requested, so repeated calls
+		// don't restart the tween.
+		if (!m_isBtnActive && isTrue)
 		{
+			m_isBtnActive = true;
 			m_btnObj.SetActive(isTrue);
 			m_btnObj.transform.localScale = Vector3.zero;
 			m_btnObj.transform.DOScale(1f, 0.5f).SetEase(Ease.InBack);
 			return;
 		}
 
-		if (m_btnObj.activeSelf && !isTrue)
+		if (m_isBtnActive && !isTrue)
 		{
-			// The button is deactivated only after its shrink tween finishes.
+			m_isBtnActive = false;
+			// The button is deactivated only after its shrink tween finishes, unless it was asked
+			// for again meanwhile.
 			m_btnObj.transform.DOScale(0f, 0.5f).SetEase(Ease.InBack).OnComplete(() => 
 			{
-				m_btnObj.SetActive(isTrue);
+				m_btnObj.SetActive(m_isBtnActive);
 			});
 		}
 	}

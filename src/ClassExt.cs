@@ -122,8 +122,7 @@ public static class ClassExt
     private static System.Random m_rand = new System.Random();
 
     /// <summary>
-    /// k is in 0..n-1, so each swap moves the element at n to a lower index. Three full passes are
-    /// run over the list.
+    /// k is in 0..n, so the element at n may stay in place. Three full passes are run over the list.
     /// </summary>
     public static void Shuffle<T>(this IList<T> list)
     {
@@ -133,7 +132,7 @@ public static class ClassExt
             while (n > 1)
             {
                 n--;
-                int k = m_rand.Next(n);
+                int k = m_rand.Next(n + 1);
                 T value = list[n];
                 list[n] = list[k];
                 list[k] = value;
@@ -149,7 +148,7 @@ public static class ClassExt
             while (n > 1)
             {
                 n--;
-                int k = m_rand.Next(n);
+                int k = m_rand.Next(n + 1);
                 var value = array[n];
                 array[n] = array[k];
                 array[k] = value;

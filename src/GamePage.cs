@@ -387,13 +387,17 @@ public class GamePage : MonoBehaviour
     }
 
     /// <summary>
-    /// Shared by win and loss. Stage 3 shows the ending story from stage 4's data and then returns
-    /// to scene 0. Other wins advance GlobalStatus.Stage and reload scene 1.
+    /// Shared by win and loss; only the first call settles the stage. Stage 3 shows the ending story
+    /// from stage 4's data and then returns to scene 0. Other wins advance GlobalStatus.Stage and
+    /// reload scene 1.
     /// </summary>
     private IEnumerator SettleCoroutine(bool isWin)
     {
+        if (m_mainCoroutine == null)
+            yield break;
         IsBattle = false;
         StopCoroutine(m_mainCoroutine);
+        m_mainCoroutine = null;
         yield return new WaitForSeconds(1f);
         AudioManager.MuteBGM(true);
         MessageDialog dialog = UIDialog.CreateFromPrefab("MessageDialog").GetComponent<MessageDialog>();

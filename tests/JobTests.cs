@@ -71,6 +71,13 @@ public class JobTests : GameTest
         Assert.Equal(5, hand.Distinct().Count());
         Assert.All(hand, c => Assert.Contains(c, deck));
 
+        var space = Find<CardSpace>(Page + "CardSpace");
+        space.SetBtnActive(false);
+        Run(0.2f);
+        space.SetBtnActive(true);
+        Run(0.6f);
+        Assert.Equal(Vector3.one, GameObject.Find(Page + "CardSpace/ConfirmButton").transform.localScale);
+
         Confirm();
         Assert.Equal("故事逻辑不完整", TextOf(Pages + "MessageTip(Clone)/Text"));
         Assert.True(GamePage.IsBattle);
@@ -148,7 +155,10 @@ public class JobTests : GameTest
     {
         var page = StartStage();
         page.AddLaugh(page.TargetLaugh);
+        page.AddLaugh(1);
+        page.AddPressure(page.MaxPressure);
         Run(1.5f);
+        Assert.Single(Engine.SceneObjects, o => o.name == "MessageDialog(Clone)");
         Assert.Equal("完成关卡", TextOf(Pages + "MessageDialog(Clone)/Dialog/Text"));
         Assert.Equal(2, GlobalStatus.Stage);
         Click(Pages + "MessageDialog(Clone)/Dialog/Button");

@@ -41,6 +41,9 @@ public class UtilityTests : GameTest
         var music = Sources("BgmShot");
         Assert.Equal(new[] { 0f, 0.7f }, music.Select(s => (float)Math.Round(s.volume, 3)));
         Assert.Equal("humor", music[1].clip.name);
+        AudioManager.PauseBGM();
+        AudioManager.PlayBGM("humor");
+        Assert.True(music[1].isPlaying);
     }
 
     [Fact]
@@ -213,7 +216,11 @@ public class UtilityTests : GameTest
         number.Animate(0, 100, 1f);
         Run(0.5f);
         Assert.InRange(number.Value, 40, 60);
-        Run(1f);
+        go.SetActive(false);
+        Assert.Equal("100", go.GetComponent<Text>().text);
+        go.SetActive(true);
+        number.Animate(0, 100, 1f);
+        Run(1.5f);
         Assert.Equal("100", go.GetComponent<Text>().text);
         number.Animate(95, 1f);
         Run(1.5f);
@@ -253,6 +260,10 @@ public class UtilityTests : GameTest
         var list = Enumerable.Range(0, 20).ToList();
         list.Shuffle();
         Assert.Equal(Enumerable.Range(0, 20), list.OrderBy(i => i));
+        var pairs = Enumerable.Range(0, 50).Select(_ => { var pair = new List<int> { 0, 1 }; pair.Shuffle(); return pair[0]; }).ToArray();
+        Assert.Contains(0, pairs);
+        var arrays = Enumerable.Range(0, 50).Select(_ => { var pair = new[] { 0, 1 }; pair.Shuffle(); return pair[0]; }).ToArray();
+        Assert.Contains(0, arrays);
 
         var parent = new GameObject("Row").transform;
         for (int i = 0; i < 3; i++) new GameObject("C" + i).transform.SetParent(parent);
