@@ -132,7 +132,7 @@ public class IntentionDice : MonoBehaviour
 
     public void PopIntention()
     {
-        var item = m_intentionItems[m_currentIndex] as Component;
+        var item = m_intentionItems[m_currentIndex];
         item.transform.DOScale(1.5f, 0.2f);
         item.transform.DOScale(1f, 0.2f).SetDelay(0.2f);
     }
