@@ -34,12 +34,12 @@ public class CsvData
             skills = null;
             return;
         }
-        var skillss = skillStr.Split("#");
-        var params1 = paramStr.Split("#");
-        skills = new MySkill[skillss.Length];
+        var skillNames = skillStr.Split("#");
+        var paramStrs = paramStr.Split("#");
+        skills = new MySkill[skillNames.Length];
         for (int i = 0; i < skills.Length; i++)
         {
-            skills[i] = new MySkill(skillss[i], params1[i]);
+            skills[i] = new MySkill(skillNames[i], paramStrs[i]);
         }
 
     }
