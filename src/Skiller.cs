@@ -80,23 +80,23 @@ public class Skiller
 	public static void PressureToHalfMax(GamePage page, int space, float[] param)
 	{
 		// Integer division: MaxPressure 9 gives a target of 4.
-		var addToHalf = page.MaxPressure / 2;
-		page.AddPressure(addToHalf - page.Pressure);
+		var halfMax = page.MaxPressure / 2;
+		page.AddPressure(halfMax - page.Pressure);
 	}
 
-	// [卡牌1] 将本牌的数值叠加于右侧卡牌发动N次
+	// 将本牌的数值叠加于右侧卡牌发动N次
 	public static void RevertToRight(GamePage page, int space, float[] param)
 	{
 		// Right-side skills read slot space+1, so a card using them must not sit in the last slot;
 		// left-side skills likewise need space above 0.
-		var revertToRight = (int)param[0];
+		var times = (int)param[0];
 		var thisSlot = page.SpaceSlotItems[space];
 		var thisCard = thisSlot.CardItem;
 		var rightSlot = page.SpaceSlotItems[space+1];
 		var rightCard = rightSlot.CardItem;
 		// With TempLaugh 3 and N of 2 the right card gains 6 while this card drops to 0.
-		rightCard.TempLaugh += thisCard.TempLaugh * revertToRight;
-		rightCard.TempPressure += thisCard.TempPressure * revertToRight;
+		rightCard.TempLaugh += thisCard.TempLaugh * times;
+		rightCard.TempPressure += thisCard.TempPressure * times;
 		thisCard.TempLaugh = 0;
 		thisCard.TempPressure = 0;
 	}
