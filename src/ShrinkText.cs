@@ -28,15 +28,15 @@ public class ShrinkText : Text
         else
         {
             var minSize = resizeTextMinSize;
-            var size = text.Length;
+            var charCount = text.Length;
 
             // Tries sizes from max down to min and stops at the first size where no character is
             // cut off; if none fits, the generator keeps the min-size result.
-            for (var maxSize = resizeTextMaxSize; maxSize >= minSize; --maxSize)
+            for (var size = resizeTextMaxSize; size >= minSize; --size)
             {
-                setting.fontSize = maxSize;
+                setting.fontSize = size;
                 cachedTextGenerator.PopulateWithErrors(text, setting, gameObject);
-                if (cachedTextGenerator.characterCountVisible == size)
+                if (cachedTextGenerator.characterCountVisible == charCount)
                     break;
             }
         }
