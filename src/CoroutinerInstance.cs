@@ -9,7 +9,7 @@ public class CoroutinerInstance : MonoBehaviour
     public Coroutine ProcessWork(IEnumerator iterationResult)
     {
         // The work runs on this component, so disabling or destroying its object ends it.
-        return StartCoroutine(DestroyWhenComplete(iterationResult));
+        return StartCoroutine(RunToCompletion(iterationResult));
     }
 
     /// <summary>
@@ -17,7 +17,7 @@ public class CoroutinerInstance : MonoBehaviour
     /// </summary>
     /// <returns>The work.</returns>
     /// <param name="iterationResult">Iteration result.</param>
-    public IEnumerator DestroyWhenComplete( IEnumerator iterationResult)
+    public IEnumerator RunToCompletion( IEnumerator iterationResult)
     {
 		// The outer routine completes only after the inner one finishes.
 		yield return StartCoroutine(iterationResult);
