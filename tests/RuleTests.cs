@@ -4,7 +4,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>The rules the jobs rest on: skills, blocked turns, slots, milestones, clamps and dragging.</summary>
+/// <summary>The rules that play rests on: skills, blocked turns, slots, milestones, clamps and dragging.</summary>
 public class RuleTests : GameTest
 {
     static void Use(GamePage page, int slot, string skill, string param = "0") => Skiller.Use(page, slot, new MySkill(skill, param));

@@ -4,8 +4,8 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>One test for each job of the game, played through its scenes, prefabs and data.</summary>
-public class JobTests : GameTest
+/// <summary>One test for each part of play, played through the scenes, prefabs and data.</summary>
+public class PlayTests : GameTest
 {
     [Fact]
     public void Boot_ReadsTheData_PlaysOp_AndKeepsOneOfEachManagerAcrossLoads()
